@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using FrameworkEngine.Debugging;
+using FrameworkEngine.Signal;
+using UnityEngine;
+
+namespace FrameworkEngine.Signal
+{
+    /// <summary>
+    /// An asset, so scenes and prefabs share one channel by referencing the same object.
+    /// </summary>
+    public abstract class SignalPipe : ScriptableObject,
+                                       ISignalPipe
+    {
+        void ISignalPipe.Send(Enum signal)
+        {
+            SendProtected(signal: signal,
+                          args: _EmptyArgs);
+        }
+
+        void ISignalPipe.Send(Enum signal,
+                              KeyValuePair<string, object>[] args)
+        {
+            SendProtected(signal: signal,
+                          args: args);
+        }
+
+        /// <summary>
+        /// One shared empty array serves every send without args, so those sends allocate nothing.
+        /// </summary>
+        protected static readonly KeyValuePair<string, object>[] _EmptyArgs = new KeyValuePair<string, object>[0];
+
+        protected abstract void SendProtected(Enum signal,
+                                              KeyValuePair<string, object>[] args);
+
+        [SerializeField] protected CategoryLogger m_Logger = default;
+    }
+}

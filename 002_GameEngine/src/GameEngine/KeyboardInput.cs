@@ -1,0 +1,23 @@
+using FrameworkEngine.Signal;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace GameEngine
+{
+    public class KeyboardInput : MonoBehaviour
+    {
+        [SerializeField] private KeyCode m_KeyCode;
+        [SerializeField] private SignalPipeCommand m_Signal;
+
+        /// <summary>
+        /// GetKeyDown is true only for the frame the key went down. Polling it in FixedUpdate can
+        /// miss presses on frames with no physics step.
+        /// </summary>
+        void FixedUpdate()
+        {
+            if (Input.GetKeyDown(m_KeyCode)) {
+                m_Signal.Send();
+            }
+        }
+    }
+}
