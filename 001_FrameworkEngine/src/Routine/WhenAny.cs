@@ -11,10 +11,10 @@ namespace FrameworkEngine.Routine
                 for (var i = 0; i < _yields.Length; i++)
                 {
                     var yield = _yields[i];
-                    if (!yield.keepWaiting) return true;
+                    if (!yield.keepWaiting) return false;
                 }
 
-                return false;
+                return true;
             }
         }
 

@@ -24,7 +24,7 @@ namespace FrameworkEngine.Serialization
         public override JsonElement this[string key]
         {
             get => _elements[key];
-            set => _elements[key] = value;
+            set => _elements[key] = value ?? JsonNull.Instance;
         }
 
         public JsonObject()
@@ -141,7 +141,8 @@ namespace FrameworkEngine.Serialization
                 builder.Append('"');
                 builder.Append(':');
 
-                // A null value here would throw when Append is called on it.
+                // Add and the indexer store a null value as JsonNull.Instance, so every value can
+                // append itself.
                 element.Value.Append(builder);
 
                 // A comma follows every entry but the last. With 3 entries, commas follow entries

@@ -72,9 +72,8 @@ namespace FrameworkEngine.Signal
         protected override void SendProtected(Enum signal,
                                               KeyValuePair<string, object>[] args)
         {
-            // Casting through object unboxes the enum, so a signal of another enum type throws
-            // InvalidCastException.
-            Send(signal: (TSignal) (object) signal,
+            // A signal of another enum type throws InvalidCastException.
+            Send(signal: ToSignal<TSignal>(signal: signal),
                  args: args);
         }
 
@@ -83,14 +82,14 @@ namespace FrameworkEngine.Signal
         {
             // The handler must be an EventBusHandler instance; any other delegate type throws
             // InvalidCastException here.
-            Subscribe(signal: (TSignal) (object) signal,
+            Subscribe(signal: ToSignal<TSignal>(signal: signal),
                       handler: (EventBusHandler) (object) handler);
         }
 
         protected override bool UnsubscribeProtected(Enum signal,
                                                      Delegate handler)
         {
-            return Unsubscribe(signal: (TSignal) (object) signal,
+            return Unsubscribe(signal: ToSignal<TSignal>(signal: signal),
                                handler: (EventBusHandler) (object) handler);
         }
 

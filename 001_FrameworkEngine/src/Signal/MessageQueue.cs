@@ -63,7 +63,7 @@ namespace FrameworkEngine.Signal
         protected override void SendProtected(Enum signal,
                                               KeyValuePair<string, object>[] args)
         {
-            Send(signal: (TSignal) (object) signal,
+            Send(signal: ToSignal<TSignal>(signal: signal),
                  args: args);
         }
 

@@ -34,5 +34,15 @@ namespace FrameworkEngine.Signal
                                               KeyValuePair<string, object>[] args);
 
         [SerializeField] protected CategoryLogger m_Logger = default;
+
+        /// <summary>
+        /// Unboxing alone would let a signal of another enum type with the same underlying type
+        /// through as the value of TSignal it happens to share; this throws InvalidCastException.
+        /// </summary>
+        protected static TSignal ToSignal<TSignal>(Enum signal)
+        {
+            if (signal is TSignal typed) return typed;
+            throw new InvalidCastException($"{signal.GetType()} is not a {typeof(TSignal)}.");
+        }
     }
 }

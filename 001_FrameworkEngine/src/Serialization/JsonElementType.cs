@@ -1,0 +1,10 @@
+namespace FrameworkEngine.Serialization
+{
+    public enum JsonElementType
+    {
+        Null,
+        Primitive,
+        Array,
+        Object
+    }
+}
