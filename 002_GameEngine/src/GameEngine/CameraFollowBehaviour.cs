@@ -48,13 +48,12 @@ namespace GameEngine
                 float.MaxValue,
                 Time.deltaTime);
 
-            // Depth eases toward m_TargetDistance using m_SmoothTime. m_DepthSmoothTime is not
-            // read here.
+            // Depth eases toward m_TargetDistance using m_DepthSmoothTime.
             z = Mathf.SmoothDamp(
                 z, 
                 m_TargetDistance,
                 ref _zVelocity,
-                m_SmoothTime,
+                m_DepthSmoothTime,
                 float.MaxValue, 
                 Time.deltaTime);
 

@@ -10,10 +10,9 @@ namespace GameEngine
         [SerializeField] private SignalPipeCommand m_Signal;
 
         /// <summary>
-        /// GetKeyDown is true only for the frame the key went down. Polling it in FixedUpdate can
-        /// miss presses on frames with no physics step.
+        /// GetKeyDown is true only for the frame the key went down, so it is polled every frame.
         /// </summary>
-        void FixedUpdate()
+        void Update()
         {
             if (Input.GetKeyDown(m_KeyCode)) {
                 m_Signal.Send();
