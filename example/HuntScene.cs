@@ -46,7 +46,7 @@ namespace Example
             Add<TextMeshProUGUI>(Child("TapToShoot", ui)).text = "Tap to shoot";
             var gameOver = Child("GameOver", ui);
             Add<TextMeshProUGUI>(gameOver).text = "Game over";
-            Set(controller, ("m_KillText", Add<TextMeshProUGUI>(Child("Kills", ui))),
+            UnityHost.Set(controller, ("m_KillText", Add<TextMeshProUGUI>(Child("Kills", ui))),
                 ("m_GameOverKillText", Add<TextMeshProUGUI>(Child("Kills this run", gameOver))),
                 ("m_HighScoreText", Add<TextMeshProUGUI>(Child("Best", gameOver))));
 
@@ -54,7 +54,7 @@ namespace Example
             Add<EntityMovementVariation>(buck.gameObject, ("m_Variation", 0.2f));
             var wildBuck = Deer(UnityHost.Prefab("WildBuck"), blank);
             Add<EntityMovementVariation>(wildBuck.gameObject, ("m_Variation", 0.6f), ("m_Period", 1f));
-            Set(controller, ("m_LeftSpawn", Child("LeftSpawn", player, -12, -1).transform),
+            UnityHost.Set(controller, ("m_LeftSpawn", Child("LeftSpawn", player, -12, -1).transform),
                 ("m_RightSpawn", Child("RightSpawn", player, 12, -1).transform),
                 ("m_BuckDifficultyProgression", new object[]
                                                 {
@@ -118,12 +118,7 @@ namespace Example
 
         private static T Add<T>(GameObject gameObject, params (string, object)[] fields) where T : Component
         {
-            return Set(gameObject.AddComponent<T>(), fields);
-        }
-
-        private static T Set<T>(T target, params (string, object)[] fields)
-        {
-            return UnityHost.Set(target, fields);
+            return UnityHost.Set(gameObject.AddComponent<T>(), fields);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace UnityEngine
             Input._down.UnionWith(Input._pressed);
             Input._pressed.Clear();
 
-            var behaviours = Roots.ToList().SelectMany(root => root.transform.GetComponentsInChildren<MonoBehaviour>()).ToList();
+            var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (var behaviour in behaviours.Where(b => !b._started))
             {
                 if (!Runs(behaviour)) continue;

@@ -27,9 +27,7 @@ namespace UnityEngine
         /// <summary>The components on active objects of the scene.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return UnityHost.Roots.Where(root => root.activeInHierarchy)
-                            .SelectMany(root => root.transform.GetComponentsInChildren<T>())
-                            .ToArray();
+            return UnityHost.Roots.SelectMany(root => root.transform.GetComponentsInChildren<T>()).ToArray();
         }
     }
 

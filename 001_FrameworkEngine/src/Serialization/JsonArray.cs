@@ -37,13 +37,6 @@ namespace FrameworkEngine.Serialization
             return GetEnumerator();
         }
 
-        public override string ToString()
-        {
-            var builder = new StringBuilder();
-            Append(builder);
-            return builder.ToString();
-        }
-
         public override void Append(StringBuilder builder)
         {
             builder.Append('[');

@@ -111,6 +111,16 @@ namespace FrameworkEngine.Serialization
         }
 
         /// <summary>
+        /// The JSON text that Append writes.
+        /// </summary>
+        public override string ToString()
+        {
+            var builder = new StringBuilder();
+            Append(builder);
+            return builder.ToString();
+        }
+
+        /// <summary>
         /// The base writes nothing, so a kind that must appear in output has to override this.
         /// </summary>
         public virtual void Append(StringBuilder builder)

@@ -123,13 +123,6 @@ namespace FrameworkEngine.Serialization
             return _elements.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            var builder = new StringBuilder();
-            Append(builder);
-            return builder.ToString();
-        }
-
         public override void Append(StringBuilder builder)
         {
             builder.Append('{');

@@ -58,13 +58,6 @@ namespace FrameworkEngine.Serialization
 
         public override string AsString() => Convert.ToString(_value, CultureInfo.InvariantCulture);
 
-        public override string ToString()
-        {
-            var builder = new StringBuilder();
-            Append(builder);
-            return builder.ToString();
-        }
-
         /// <summary>
         /// Strings and chars are quoted and escaped, bools are true/false, numbers invariant.
         /// </summary>
