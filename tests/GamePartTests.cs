@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Script.Game.Character;
 using FrameworkEngine.Locate;
 using FrameworkEngine.StateMachine;
+using GameEngine.Shared;
 using UnityEngine;
 using Xunit;
 
@@ -74,6 +75,13 @@ namespace Tests
 
             Assert.Same(hidden, again);
             Assert.Equal("First", container.Locate<EntityMover>().gameObject.name);
+        }
+
+        [Fact]
+        public void LayerMasks_SelectTheirOwnLayer()
+        {
+            Assert.Equal(new[] {1, 2, 4, 16, 32},
+                         new int[] {LayerMasks.Default, LayerMasks.TransparentFx, LayerMasks.IgnoreRaycast, LayerMasks.Water, LayerMasks.UI});
         }
 
         [Fact]
