@@ -133,6 +133,20 @@ namespace Tests
         }
 
         [Fact]
+        public void Hit_ADeadDeerIsNotCountedAgain()
+        {
+            var deer = Part<EntityMover>("StartDeer");
+            Press();
+            FramesUntil(() => Text("Kills") == "1");
+            deer.SetDistance(Player.x);
+            Press();
+            Frames(100);
+
+            Assert.Equal("1", Text("Kills"));
+            Assert.Single(Deer());
+        }
+
+        [Fact]
         public void Miss_TheProjectileStopsWhereItMeetsTheGround()
         {
             Part<EntityMover>("StartDeer").SetDistance(1000);
@@ -203,7 +217,13 @@ namespace Tests
                 spawned.Add(deer.gameObject.name);
             }
 
-            Assert.Equal(new[] {"Buck(Clone)", "Buck(Clone)", "WildBuck(Clone)"}, spawned);
+            FramesUntil(() => Shown("GameOver"));
+            Frames(20);
+            var escaped = Deer();
+            Press();
+            spawned.Add(Deer().Except(escaped).Single().gameObject.name);
+
+            Assert.Equal(new[] {"Buck(Clone)", "Buck(Clone)", "WildBuck(Clone)", "Buck(Clone)"}, spawned);
         }
 
         [Fact]

@@ -156,8 +156,9 @@ namespace GameEngine.Main
 		#endregion
 
 		/// <summary>
-		/// Pins the projectile to the target and freezes the deer's sprite and animation. It also
-		/// counts the kill and schedules the next deer after m_SpawnDelay.
+		/// Pins the projectile to the target, turns off its hit box so the kill counts once, and
+		/// freezes the deer's sprite and animation. It also counts the kill and schedules the next
+		/// deer after m_SpawnDelay.
 		/// </summary>
 		private void TargetHit(Projectile projectile, RaycastHit2D collision, ProjectileTarget target)
 		{
@@ -170,6 +171,7 @@ namespace GameEngine.Main
 			projectile.enabled = false;
 
             projectile.transform.parent = target.transform;
+			target.GetComponent<Collider2D>().enabled = false;
 
 			var collisionPoint = projectile.transform.localPosition;
 			// Places the projectile at local y = -1 on the target, whatever height it struck at.
@@ -319,7 +321,10 @@ namespace GameEngine.Main
                         // press right at the end does not restart at once.
                         if (_enterTime < Time.time - 0.2f) {
                             // The deer is spawned before entering Playing so that the
-                            // out-of-bounds check has a target.
+                            // out-of-bounds check has a target. The escaped deer is removed, and
+                            // the kills are reset first so the new deer is picked for 0 kills.
+                            this.Context._buck.ForEach(buck => Destroy(buck.gameObject));
+                            this.Context._kills = 0;
                             this.Context.SpawnNextBuck();
                             this.Machine.SetState(nameof(Playing));
                         }
