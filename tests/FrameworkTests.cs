@@ -133,6 +133,10 @@ namespace Tests
             subscriber.enabled = false;
             machine.OnStateExit(null, default, 0, null);
             command.Send();
+            machine.OnStateEnter(null, default, 0, null);
+            UnityEngine.Object.Destroy(machine);
+            UnityHost.RunFrame(0.02f);
+            command.Send();
 
             Assert.Equal(new[] {"scene", "scene", "state"}, received);
         }

@@ -221,6 +221,13 @@ namespace UnityEngine
                 return;
             }
 
+            if (obj is ScriptableObject)
+            {
+                obj._destroyed = true;
+                Send(obj, "OnDestroy");
+                return;
+            }
+
             var gameObject = (GameObject) obj;
             gameObject.SetActive(false);
             foreach (var go in Tree(gameObject, true))

@@ -107,6 +107,16 @@ namespace FrameworkEngine.Signal
             ((IEventBus) m_EventBus).Unsubscribe(signal: _signal,
                                                  handler: new EventBusHandler(OnSignalHandler));
         }
+
+        /// <summary>
+        /// An animator destroyed while in this state never calls OnStateExit, so the handler is
+        /// removed here as well.
+        /// </summary>
+        private void OnDestroy()
+        {
+            ((IEventBus) m_EventBus).Unsubscribe(signal: _signal,
+                                                 handler: new EventBusHandler(OnSignalHandler));
+        }
     
         private void OnSignalHandler(KeyValuePair<string, object>[] args)
         {
