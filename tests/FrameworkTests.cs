@@ -204,6 +204,20 @@ namespace Tests
         }
 
         [Fact]
+        public void Json_ObjectsWithEqualEntriesInAnyOrderAreEqual()
+        {
+            var first = new JsonObject {{"kills", new JsonPrimitive(12)}, {"tags", new JsonArray {new JsonPrimitive("a")}}, {"none", null}};
+            var second = new JsonObject(new Dictionary<string, JsonElement>
+                                        {{"none", null}, {"tags", new JsonArray {new JsonPrimitive("a")}}, {"kills", new JsonPrimitive(12)}});
+
+            Assert.True(first.Equals(second));
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
+            Assert.Equal("{\"none\":null,\"tags\":[\"a\"],\"kills\":12}", second.ToString());
+            second["kills"] = new JsonPrimitive(13);
+            Assert.False(first.Equals(second));
+        }
+
+        [Fact]
         public void Json_MembersTheKindLacksThrow()
         {
             JsonElement primitive = new JsonPrimitive(1);

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace FrameworkEngine.Serialization
@@ -36,6 +37,10 @@ namespace FrameworkEngine.Serialization
         {
             return GetEnumerator();
         }
+
+        public override bool Equals(object obj) => obj is JsonArray other && _elements.SequenceEqual(other._elements);
+
+        public override int GetHashCode() => Count;
 
         public override void Append(StringBuilder builder)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace FrameworkEngine.Serialization
@@ -46,7 +47,7 @@ namespace FrameworkEngine.Serialization
 
             foreach (var element in keyCollection)
             {
-                _elements.Add(element.Key, element.Value);
+                _elements.Add(element.Key, element.Value ?? JsonNull.Instance);
             }
         }
 
@@ -62,7 +63,7 @@ namespace FrameworkEngine.Serialization
 
         void ICollection<KeyValuePair<string, JsonElement>>.Add(KeyValuePair<string, JsonElement> item)
         {
-            _elements.Add(item.Key, item.Value);
+            _elements.Add(item.Key, item.Value ?? JsonNull.Instance);
         }
 
         public void Clear()
@@ -115,12 +116,14 @@ namespace FrameworkEngine.Serialization
 
         public override bool Equals(object obj)
         {
-            return obj == this || obj is JsonObject && ((JsonObject) obj)._elements.Equals(_elements);
+            // Equal when both hold the same keys with equal values, in any order.
+            return obj == this || obj is JsonObject other && other.Count == Count &&
+                   _elements.All(e => other._elements.TryGetValue(e.Key, out var value) && Equals(e.Value, value));
         }
 
         public override int GetHashCode()
         {
-            return _elements.GetHashCode();
+            return _elements.Keys.Aggregate(Count, (hash, key) => hash ^ key.GetHashCode());
         }
 
         public override void Append(StringBuilder builder)
@@ -134,8 +137,8 @@ namespace FrameworkEngine.Serialization
                 builder.Append('"');
                 builder.Append(':');
 
-                // Add and the indexer store a null value as JsonNull.Instance, so every value can
-                // append itself.
+                // Every way in stores a null value as JsonNull.Instance, so every value can append
+                // itself.
                 element.Value.Append(builder);
 
                 // A comma follows every entry but the last. With 3 entries, commas follow entries

@@ -40,6 +40,10 @@ namespace FrameworkEngine.Serialization
 
         public override object Value => _value;
 
+        public override bool Equals(object obj) => obj is JsonPrimitive other && Equals(_value, other._value);
+
+        public override int GetHashCode() => _value?.GetHashCode() ?? 0;
+
         public override bool AsBool() => Convert.ToBoolean(_value, CultureInfo.InvariantCulture);
 
         public override byte AsByte() => Convert.ToByte(_value, CultureInfo.InvariantCulture);
