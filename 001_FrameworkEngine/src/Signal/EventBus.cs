@@ -83,26 +83,26 @@ namespace FrameworkEngine.Signal
             // The handler must be an EventBusHandler instance; any other delegate type throws
             // InvalidCastException here.
             Subscribe(signal: ToSignal<TSignal>(signal: signal),
-                      handler: (EventBusHandler) (object) handler);
+                      handler: (EventBusHandler) handler);
         }
 
         protected override bool UnsubscribeProtected(Enum signal,
                                                      Delegate handler)
         {
             return Unsubscribe(signal: ToSignal<TSignal>(signal: signal),
-                               handler: (EventBusHandler) (object) handler);
+                               handler: (EventBusHandler) handler);
         }
 
         protected override void SubscribeGlobalProtected(Delegate handler)
         {
             // Likewise the handler must be an EventBusGlobalHandler<TSignal> of this bus's
             // TSignal.
-            SubscribeGlobal(handler: (EventBusGlobalHandler<TSignal>) (object) handler);
+            SubscribeGlobal(handler: (EventBusGlobalHandler<TSignal>) handler);
         }
 
         protected override bool UnsubscribeGlobalProtected(Delegate handler)
         {
-            return UnsubscribeGlobal(handler: (EventBusGlobalHandler<TSignal>) (object) handler);
+            return UnsubscribeGlobal(handler: (EventBusGlobalHandler<TSignal>) handler);
         }
 
         #endregion
