@@ -24,9 +24,8 @@ namespace GameEngine
         private void OnEnable()
         {
             Vector2 position = GetTargetPosition();
-            var z = m_TargetDistance;
             Vector3 p = position;
-            p.z = z;
+            p.z = m_TargetDistance;
             this.transform.position = p;
             _velocity = Vector3.zero;
         }
