@@ -47,7 +47,7 @@ namespace FrameworkEngine.Serialization
 
             foreach (var element in keyCollection)
             {
-                _elements.Add(element.Key, element.Value ?? JsonNull.Instance);
+                Add(element.Key, element.Value);
             }
         }
 
@@ -63,7 +63,7 @@ namespace FrameworkEngine.Serialization
 
         void ICollection<KeyValuePair<string, JsonElement>>.Add(KeyValuePair<string, JsonElement> item)
         {
-            _elements.Add(item.Key, item.Value ?? JsonNull.Instance);
+            Add(item.Key, item.Value);
         }
 
         public void Clear()
